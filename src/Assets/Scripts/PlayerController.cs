@@ -168,7 +168,7 @@ public class PlayerController : MonoBehaviour
             m_TimeSinceLastDamage = 0;
             m_Heath--;
 
-            if (m_Heath <= 0)
+            if (m_Heath == 0)
             {
                 Death();
             }
