@@ -146,7 +146,7 @@ public static class Game
         sea.AddComponent<ScrollingPlane>();
 
         s_Buttons = new() { ["GameOverBack"] = (gameOver, gameManager.OnGameOverBackButtonClicked) };
-        s_Status = () => $"Main: {scoreLabel.text}, lives {Enumerable.Range(1, 10).Count(i => GameObject.Find("life" + i) != null)}, "
+        s_Status = () => $"Main: {scoreLabel.text}, lives {Lives()}, "
             + $"player {player.transform.position} {octopus.material.name}, enemies ["
             + string.Join(", ", GameObject.FindGameObjectsWithTag("Enemy").Select(enemy => $"{enemy.name} {enemy.transform.position} {enemy.GetComponentInChildren<MeshRenderer>()?.material?.name}".Trim()))
             + $"], game over {Shown(gameOver)}";
@@ -176,12 +176,12 @@ public static class Game
 
     private static AudioClip[] Clips(string name) => new[] { new AudioClip { name = name } };
 
+    public static int Lives() => Enumerable.Range(1, 10).Count(i => GameObject.Find("life" + i) != null);
+
     private static string Shown(GameObject panel) => panel.activeSelf ? "shown" : "hidden";
 
-    private static Transform Bound(string name, Vector3 position, bool isHorizontal)
-    {
-        return Set(Make(name, null, position).AddComponent<MovementBound>(), ("m_IsHorizontal", isHorizontal)).transform;
-    }
+    private static Transform Bound(string name, Vector3 position, bool isHorizontal) =>
+        Set(Make(name, null, position).AddComponent<MovementBound>(), ("m_IsHorizontal", isHorizontal)).transform;
 
     private static GameObject Model(GameObject owner, params (string Trigger, string Event)[] events)
     {

@@ -56,11 +56,8 @@ namespace UnityEngine
 
         public T GetComponentInChildren<T>() => GetComponentsInChildren<T>().FirstOrDefault();
 
-        public T[] GetComponentsInChildren<T>()
-        {
-            return m_Components.OfType<T>()
-                .Concat(transform.m_Children.SelectMany(child => child.gameObject.GetComponentsInChildren<T>())).ToArray();
-        }
+        public T[] GetComponentsInChildren<T>() => m_Components.OfType<T>()
+            .Concat(transform.m_Children.SelectMany(child => child.gameObject.GetComponentsInChildren<T>())).ToArray();
 
         public void SendMessage(string methodName, object value = null)
         {
@@ -252,11 +249,11 @@ namespace UnityEngine
         public override string ToString() => FormattableString.Invariant($"({x:F2}, {y:F2}, {z:F2})");
     }
 
-    public record struct Color(float r, float g, float b, float a)
+    public record struct Color(float r, float g, float b)
     {
-        public static Color red => new Color(1, 0, 0, 1);
-        public static Color green => new Color(0, 1, 0, 1);
-        public static Color blue => new Color(0, 0, 1, 1);
+        public static Color red => new Color(1, 0, 0);
+        public static Color green => new Color(0, 1, 0);
+        public static Color blue => new Color(0, 0, 1);
     }
 
     public class SerializeField : Attribute
@@ -430,12 +427,9 @@ namespace UnityEngine
 
         public static void DeleteAll() => Save(new());
 
-        private static Dictionary<string, string> Load()
-        {
-            return File.Exists(s_Path)
-                ? File.ReadLines(s_Path).Select(line => line.Split('\t', 2)).ToDictionary(pair => pair[0], pair => pair[1])
-                : new();
-        }
+        private static Dictionary<string, string> Load() => File.Exists(s_Path)
+            ? File.ReadLines(s_Path).Select(line => line.Split('\t', 2)).ToDictionary(pair => pair[0], pair => pair[1])
+            : new();
 
         private static void Save(Dictionary<string, string> values) => File.WriteAllLines(s_Path, values.Select(pair => pair.Key + "\t" + pair.Value));
     }

@@ -36,8 +36,6 @@ public class GameTests
         Until(() => { player.TakeDamage(PlayerController.EnemyAttackType.Wave); return player.IsDead; });
     }
 
-    private static int Lives() => Enumerable.Range(1, 10).Count(i => GameObject.Find("life" + i) != null);
-
     private static string[] Triggers(Component owner) => owner.GetComponentInChildren<Animator>().Triggers;
 
     private static string Clip(Component owner) => owner.GetComponent<AudioSource>().clip.name;
@@ -139,7 +137,8 @@ public class GameTests
         Assert.DoesNotContain(seaEnemy, Object.FindObjectsOfType<SeaEnemy>());
         Assert.Contains(wave, Object.FindObjectsOfType<Wave>());
         Assert.True(wave.GetComponent<AudioSource>().isPlaying);
-        Assert.Equal("Score: 10", Label());
+        seaEnemy.TakeDamage(player);
+        Assert.StartsWith("Main: Score: 10", Run("wait 0.02"));
         Run("wait 0.1");
         Assert.Equal(new[] { "Attack", "Attack" }, Triggers(player));
     }
@@ -157,6 +156,8 @@ public class GameTests
         Run("wait 5");
         Assert.DoesNotContain(first, Object.FindObjectsOfType<SeaEnemy>());
         Assert.True(Object.FindObjectsOfType<SeaEnemy>().Last().MoveSpeed > first.MoveSpeed + 0.2f);
+        Run("wait 100");
+        Assert.True(Object.FindObjectsOfType<Enemy>().Length < 99);
     }
 
     [Fact]
@@ -177,7 +178,7 @@ public class GameTests
         wave = Object.FindObjectsOfType<Wave>()[1];
         Run(wave.GetComponentInChildren<MeshRenderer>().material.name == "Blue" ? "press RedAttack" : "press BlueAttack");
         Until(() => wave.transform.position.x < -6);
-        Assert.Equal(9, Lives());
+        Assert.Equal(9, Game.Lives());
     }
 
     [Fact]
@@ -189,7 +190,7 @@ public class GameTests
         enemy.transform.position = player.transform.position + Vector3.right * 1.2f;
         Run("wait 0.1");
         Assert.Equal(new[] { "Attack" }, Triggers(enemy));
-        Assert.Equal(9, Lives());
+        Assert.Equal(9, Game.Lives());
     }
 
     [Fact]
@@ -200,11 +201,11 @@ public class GameTests
         player.TakeDamage(PlayerController.EnemyAttackType.SeaEnemy);
         player.TakeDamage(PlayerController.EnemyAttackType.SeaEnemy);
         Assert.Null(GameObject.Find("life10"));
-        Assert.Equal(9, Lives());
+        Assert.Equal(9, Game.Lives());
         Assert.Equal("SeaEnemyHit", Clip(player));
         Run("wait 1.1");
         player.TakeDamage(PlayerController.EnemyAttackType.Wave);
-        Assert.Equal(8, Lives());
+        Assert.Equal(8, Game.Lives());
         Assert.Equal("WaveHit", Clip(player));
     }
 

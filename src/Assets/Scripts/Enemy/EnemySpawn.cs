@@ -29,7 +29,7 @@ public class EnemySpawn : MonoBehaviour
             float speedModifier = manager.SpeedModifier;
             seaEnemyScript.MoveSpeed += seaEnemyScript.MoveSpeed * speedModifier;
             
-            m_TimeBeforeNextWave = Random.Range(0.5f - (0.5f * speedModifier), 1.0f - (1.0f * speedModifier));
+            m_TimeBeforeNextWave = System.Math.Max(Random.Range(0.5f - (0.5f * speedModifier), 1.0f - (1.0f * speedModifier)), 0.05f);
         }
     }
 

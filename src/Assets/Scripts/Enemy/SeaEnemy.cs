@@ -11,6 +11,11 @@ public class SeaEnemy : Enemy
 
     public override void TakeDamage(PlayerController player)
     {
+        if (m_Dying)
+        {
+            return;
+        }
+
         base.TakeDamage(player);
 
         m_Dying = true;

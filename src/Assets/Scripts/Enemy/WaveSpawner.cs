@@ -26,7 +26,7 @@ public class WaveSpawner : MonoBehaviour
             float speedModifier = manager.SpeedModifier;
             waveScript.MoveSpeed += waveScript.MoveSpeed * speedModifier;
 
-            m_TimeBeforeNextWave = Random.Range(2.0f - (2.0f * speedModifier), 4.0f - (4.0f * speedModifier));
+            m_TimeBeforeNextWave = System.Math.Max(Random.Range(2.0f - (2.0f * speedModifier), 4.0f - (4.0f * speedModifier)), 0.2f);
         }
     }
 
