@@ -11,12 +11,12 @@ public class EnemySpawn : MonoBehaviour
     [SerializeField]
     private Transform m_DownBound;
 
-    private float m_TimeBeforeNextWave;
+    private float m_TimeBeforeNextEnemy;
 
     private void Update()
     {
-        m_TimeBeforeNextWave -= Time.deltaTime;
-        if(m_TimeBeforeNextWave <= 0)
+        m_TimeBeforeNextEnemy -= Time.deltaTime;
+        if(m_TimeBeforeNextEnemy <= 0)
         {
             GameObject seaEnemy = Instantiate(m_SeaEnemyPrefab);
             seaEnemy.transform.position = new Vector3(transform.position.x, 0.5f, Random.Range(m_DownBound.position.z, m_UpBound.position.z));
@@ -29,7 +29,7 @@ public class EnemySpawn : MonoBehaviour
             float speedModifier = manager.SpeedModifier;
             seaEnemyScript.MoveSpeed += seaEnemyScript.MoveSpeed * speedModifier;
             
-            m_TimeBeforeNextWave = System.Math.Max(Random.Range(0.5f - (0.5f * speedModifier), 1.0f - (1.0f * speedModifier)), 0.05f);
+            m_TimeBeforeNextEnemy = System.Math.Max(Random.Range(0.5f - (0.5f * speedModifier), 1.0f - (1.0f * speedModifier)), 0.05f);
         }
     }
 
